@@ -14,24 +14,23 @@ namespace BrariRio.Tests
 	{
 		private readonly HttpListener _listener = new HttpListener();
 		private readonly Dictionary<string, string> _payloads;
+		private readonly string _root;
 
 		public PayloadServer(Dictionary<string, string> payloads)
 		{
 			_payloads = payloads;
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
-			Root = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			_root = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
 			probe.Stop();
-			_listener.Prefixes.Add(Root);
+			_listener.Prefixes.Add(_root);
 			_listener.Start();
 			new Thread(Serve) { IsBackground = true }.Start();
 		}
 
-		public string Root { get; private set; }
-
 		public Uri Uri(string path)
 		{
-			return new Uri(Root + path);
+			return new Uri(_root + path);
 		}
 
 		private void Serve()

@@ -30,6 +30,14 @@ namespace BrariRio.Tests
 			}
 		}
 
+		private static void WriteUserVersion(string version)
+		{
+			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(_RegRoot, true))
+			{
+				key.SetValue("Version", version);
+			}
+		}
+
 		[Fact]
 		public void ConstructorReadsInstallDataFromMachineKey()
 		{
@@ -83,19 +91,13 @@ namespace BrariRio.Tests
 			UserSetting saved = new UserSetting();
 			saved.UpdateInterval = TimeSpan.Zero;
 			saved.Save();
-			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(_RegRoot, true))
-			{
-				key.SetValue("Version", "1.4.0");
-			}
+			WriteUserVersion("1.4.0");
 			UserSetting older = new UserSetting();
 			older.Load();
 			Assert.Equal("1.5.0", older.Version);
 			Assert.Equal(TimeSpan.FromHours(1), older.UpdateInterval);
 
-			using (RegistryKey key = Registry.CurrentUser.OpenSubKey(_RegRoot, true))
-			{
-				key.SetValue("Version", "1.6.0");
-			}
+			WriteUserVersion("1.6.0");
 			UserSetting newer = new UserSetting();
 			newer.Load();
 			Assert.Equal("1.6.0", newer.Version);
