@@ -140,9 +140,9 @@ namespace BrariRio
 
 					// Version
 					string version = key.GetValue(_RegVersion, string.Empty) as string;
-					// The user's stored version replaces the machine one only when it compares
-					// greater as a string.
-					if (!string.IsNullOrEmpty(version) && version.CompareTo(_version) > 0)
+					// The user's stored version replaces the machine one only when it is the greater
+					// version, compared part by part, so 1.10.0 ranks above 1.9.0.
+					if (System.Version.TryParse(version, out System.Version user) && System.Version.TryParse(_version, out System.Version machine) && user > machine)
 					{
 						_version = version;
 					}

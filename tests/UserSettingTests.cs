@@ -97,10 +97,10 @@ namespace BrariRio.Tests
 			Assert.Equal("1.5.0", older.Version);
 			Assert.Equal(TimeSpan.FromHours(1), older.UpdateInterval);
 
-			WriteUserVersion("1.6.0");
+			WriteUserVersion("1.10.0");
 			UserSetting newer = new UserSetting();
 			newer.Load();
-			Assert.Equal("1.6.0", newer.Version);
+			Assert.Equal("1.10.0", newer.Version);
 		}
 	}
 }
