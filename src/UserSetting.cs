@@ -184,13 +184,13 @@ namespace BrariRio
 
 					// The boxed int is unboxed straight to the enum with no range check, so an
 					// out-of-range number passes through.
-					object category = key.GetValue(_RegCategory, (int)0);
+					object category = key.GetValue(_RegCategory, 0);
 					if (category != null)
 					{
 						_category = (Category)category;
 					}
 
-					object kind = key.GetValue(_RegSortKind, (int)0);
+					object kind = key.GetValue(_RegSortKind, 0);
 					if (kind != null)
 					{
 						_kind = (SortKind)kind;
